@@ -134,8 +134,7 @@ namespace ElleRix.Helper
                 // correctly.
                 for (num = GetPrivateProfileSection(section, ip, 2048, this.filePath), i = 0; i < (num - 1); i++)
                 {
-                    // Casting the pointer to int truncates addresses in a 64-bit process.
-                    sb.Append((char)Marshal.ReadByte(new IntPtr((int)ip + i)));
+                    sb.Append((char)Marshal.ReadByte(ip + i));
                 }
             }
             finally
@@ -167,7 +166,7 @@ namespace ElleRix.Helper
             {
                 for (num = GetPrivateProfileSection(section, ip, 2048, this.filePath), i = 0; i < (num - 1); i++)
                 {
-                    sb.Append((char)Marshal.ReadByte(new IntPtr((int)ip + i)));
+                    sb.Append((char)Marshal.ReadByte(ip + i));
                 }
             }
             finally
