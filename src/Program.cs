@@ -27,6 +27,7 @@ namespace ElleRix
 
             try
             {                
+                p.InitialConfigFile("Setting.ini");
                 p.InitialDevice();
 
                 if (p.deviceAvailable)
@@ -58,7 +59,7 @@ namespace ElleRix
                 // The IDs are hex strings without the 0x prefix and must match the enumerated text
                 // exactly, including case and leading zeros. The pid is not compared during
                 // selection.
-                device = new DeviceController("093A", "0003", "FF00", "1", "true");
+                device = new DeviceController(normalProperties[(int)enumINIProperties.Vid], normalProperties[(int)enumINIProperties.Pid], normalProperties[(int)enumINIProperties.UsagePage], normalProperties[(int)enumINIProperties.Usage], normalProperties[(int)enumINIProperties.Debug]);
 
                 // Reached only if the constructor did not throw.
                 deviceAvailable = true;

@@ -10,11 +10,13 @@ namespace ElleRix.Tests
     public class ProgramTests
     {
         private const string Reply = "0C DA 02 34 12 05 03 07 78 56 34 12 09 EF CD AB 90";
+        private const string Settings = "[Device]\nVid=1234\nPid=0003\nUsagePage=FF00\nUsage=1\nDebug=true\n";
 
         /// <summary>
-        /// Runs the program's entry point in a new folder with the given device list and returns what it printed.
+        /// Runs the program's entry point in a new folder with the given device list and Setting.ini (none when
+        /// null) and returns what it printed.
         /// </summary>
-        private static string Run(string devices)
+        private static string Run(string devices, string settings = Settings)
         {
             string folder = Directory.CreateTempSubdirectory().FullName;
             string before = Environment.CurrentDirectory;
@@ -22,6 +24,10 @@ namespace ElleRix.Tests
             StringWriter printed = new StringWriter();
 
             File.WriteAllText(Path.Combine(folder, "devices.txt"), devices);
+            if (settings != null)
+            {
+                File.WriteAllText(Path.Combine(folder, "Setting.ini"), settings);
+            }
             Environment.SetEnvironmentVariable("PTHID_DEVICES", Path.Combine(folder, "devices.txt"));
             Environment.CurrentDirectory = folder;
             Console.SetOut(printed);
@@ -44,7 +50,7 @@ namespace ElleRix.Tests
         [Fact]
         public void PrintsTheDeviceInformation()
         {
-            string printed = Run("046D C31C 0001 6 1\n093A 0003 FF00 1 1,C " + Reply + "\n");
+            string printed = Run("046D C31C 0001 6 1\n1234 0003 FF00 1 1,C " + Reply + "\n");
 
             Assert.Contains("Firmware Ver: 5.4660.7 Rev: 2 Type: 3 CRC: 0x12345678\n", printed);
             Assert.Contains("Parameter Ver: 9 CRC: 0x90ABCDEF\n", printed);
@@ -53,8 +59,19 @@ namespace ElleRix.Tests
         [Fact]
         public void ReportsAMissingDeviceOrReport()
         {
-            Assert.Contains("Pelvaza device can't be found", Run("093A 0003 FF01 1 C " + Reply + "\n"));
-            Assert.Contains("Feature report ID are not valid", Run("093A 0003 FF00 1 1,2 " + Reply + "\n"));
+            Assert.Contains("Pelvaza device can't be found", Run("1234 0003 FF01 1 C " + Reply + "\n"));
+            Assert.Contains("Feature report ID are not valid", Run("1234 0003 FF00 1 1,2 " + Reply + "\n"));
+        }
+
+        [Fact]
+        public void ReportsAMissingOrIncompleteSettingFile()
+        {
+            string devices = "1234 0003 FF00 1 C " + Reply + "\n";
+            string printed = Run(devices, null);
+
+            Assert.Contains("Can't find \"Setting.ini\" setting file.", printed);
+            Assert.DoesNotContain("Firmware", printed);
+            Assert.Contains("Usage can't be null", Run(devices, Settings.Replace("Usage=1", "Usage=")));
         }
     }
 }
