@@ -16,13 +16,9 @@ namespace PTHIDAccessor
         public bool RefreshHIDDevices()
         {
             string path = Environment.GetEnvironmentVariable("PTHID_DEVICES");
-            devices = new List<Device>();
+            string[] lines = string.IsNullOrEmpty(path) ? new string[0] : File.ReadAllLines(path);
 
-            if (!string.IsNullOrEmpty(path))
-            {
-                devices = File.ReadAllLines(path).Where(line => line.Trim().Length > 0).Select(line => new Device(line)).ToList();
-            }
-
+            devices = lines.Where(line => line.Trim().Length > 0).Select(line => new Device(line)).ToList();
             return true;
         }
 
