@@ -19,16 +19,17 @@ namespace ElleRix.Tests
         private static string Run(string devices, string settings = Settings)
         {
             string folder = Directory.CreateTempSubdirectory().FullName;
+            string list = Path.Combine(folder, "devices.txt");
             string before = Environment.CurrentDirectory;
             TextWriter output = Console.Out;
             StringWriter printed = new StringWriter();
 
-            File.WriteAllText(Path.Combine(folder, "devices.txt"), devices);
+            File.WriteAllText(list, devices);
             if (settings != null)
             {
                 File.WriteAllText(Path.Combine(folder, "Setting.ini"), settings);
             }
-            Environment.SetEnvironmentVariable("PTHID_DEVICES", Path.Combine(folder, "devices.txt"));
+            Environment.SetEnvironmentVariable("PTHID_DEVICES", list);
             Environment.CurrentDirectory = folder;
             Console.SetOut(printed);
             Console.SetIn(new StringReader(string.Empty));
