@@ -17,10 +17,9 @@ namespace ElleRix.HID
         /// <summary>
         /// Get all of HID Devices string
         /// </summary>
-        private string[] hidDevices;
+        private string[] hidDevices = new string[0];
         /// <summary>
-        /// Null until RefreshDevices succeeds once. If the first refresh fails, SelectDevice throws
-        /// when it loops over this.
+        /// Empty until RefreshDevices succeeds once, so SelectDevice then finds nothing.
         /// </summary>
         public string[] HIDDevices
         {
