@@ -39,7 +39,7 @@ namespace ElleRix
             {
                 //Normal exceptions
                 Console.ForegroundColor = ConsoleColor.Red;
-                Console.WriteLine(ex.Message.ToString());
+                Console.WriteLine(ex.Message);
 
                 //Debug
                 StreamWriter sws = new StreamWriter("debug.txt", true);
@@ -70,7 +70,7 @@ namespace ElleRix
 
                 //Normal exceptions.
                 Console.ForegroundColor = ConsoleColor.Red;
-                Console.WriteLine(ex.Message.ToString());
+                Console.WriteLine(ex.Message);
 
                 //Debug
                 StreamWriter sws = new StreamWriter("debug.txt", true);

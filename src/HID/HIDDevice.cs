@@ -95,7 +95,7 @@ namespace ElleRix.HID
                     if (match.Groups[1].Success && match.Groups[2].Success && match.Groups[4].Success && match.Groups[5].Success)
                     {
                         //Match vid, usagePage and usage
-                        if (match.Groups[2].Value.ToString() == vid && match.Groups[4].Value.ToString() == usagePage && match.Groups[5].Value.ToString() == usage)
+                        if (match.Groups[2].Value == vid && match.Groups[4].Value == usagePage && match.Groups[5].Value == usage)
                         {
                             // Convert.ToInt16 throws on a device number above 32767. The regex
                             // allows only digits, so a format error cannot happen.
@@ -143,7 +143,7 @@ namespace ElleRix.HID
                         // Debug mode logs only the caps of the first input item. The file is
                         // opened in append mode, so repeated runs keep adding to it.
                         StreamWriter sws = new StreamWriter("debug.txt", true);
-                        sws.WriteLine(strInfo.ToString());
+                        sws.WriteLine(strInfo);
                         sws.Close();
                     }
 
