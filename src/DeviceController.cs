@@ -35,19 +35,18 @@ namespace ElleRix
             // The middle field is read from bytes 3 and 4 in machine byte order, which is
             // little-endian on x86. For example, bytes 05, 34, 12, 02 and 07 at offsets 5, 3, 4
             // and 7 give "5.4660.7".
-            string strFirmwareVersion = String.Concat(result[5], ".", Convert.ToInt16(BitConverter.ToInt16(new byte[] { result[3], result[4] }, 0)), ".", result[7]);
+            string strFirmwareVersion = String.Concat(result[5], ".", BitConverter.ToInt16(result, 3), ".", result[7]);
             string strRevision = result[2].ToString();
             string strType = result[6].ToString();
 
             //Firmware version & CRC checksum.
             string strFirmware = string.Format("Ver: {0} Rev: {1} Type: {2}", strFirmwareVersion, strRevision, strType);
-            // X8 already produces uppercase letters, so ToUpper does not change the result.
-            string strFirmwareCRC = "0x" + CrcParser.ConvertFirmwareCRC(result).ToString("X8").ToUpper();
+            string strFirmwareCRC = "0x" + CrcParser.ConvertFirmwareCRC(result).ToString("X8");
             sb.AppendFormat("Firmware {0} CRC: {1}\n", strFirmware, strFirmwareCRC);
 
             //Parameter version & CRC checksum.
             string strParameterVersion = result[12].ToString();
-            string strParameterCRC = "0x" + CrcParser.ConvertParameterCRC(result).ToString("X8").ToUpper();
+            string strParameterCRC = "0x" + CrcParser.ConvertParameterCRC(result).ToString("X8");
             sb.AppendFormat("Parameter Ver: {0} CRC: {1}\n", strParameterVersion, strParameterCRC);
 
             return sb.ToString();
