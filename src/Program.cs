@@ -15,7 +15,7 @@ namespace ElleRix
         /// <summary>
         /// Indexed by enumINIProperties and sized to PropertyCount.
         /// </summary>
-        protected string[] normalProperties = new string[5];
+        protected string[] normalProperties = new string[(int)enumINIProperties.PropertyCount];
 
         static void Main(string[] args)
         {
