@@ -95,7 +95,7 @@ namespace ElleRix
                 }
 
                 //Check required parameters.
-                IEnumerable<int> firstChar =
+                IEnumerable<int> emptyPropertyIndexes =
 
                 normalProperties.Select((property, index) => new { property, index })
 
@@ -104,9 +104,9 @@ namespace ElleRix
                     .Select(x => x.index);
 
                 // Reports only the first empty property, named through the enum.
-                if (firstChar.Count() > 0)
+                if (emptyPropertyIndexes.Count() > 0)
                 {
-                    throw new Exception(string.Format("{0} can't be null", ((enumINIProperties)(firstChar.First()))));
+                    throw new Exception(string.Format("{0} can't be null", ((enumINIProperties)(emptyPropertyIndexes.First()))));
                 }                          
             }
             else 
