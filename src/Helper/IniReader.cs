@@ -180,7 +180,7 @@ namespace ElleRix.Helper
             char[] chsp = "\0=,()".ToCharArray();
             string[] ssarray = ss.Split(chsp);
 
-            for (i = 0; i < ssarray.ToList<string>().Count; i++)
+            for (i = 0; i < ssarray.Length; i++)
             {
                 // Empty pieces left by adjacent separators are dropped.
                 if (ssarray[i] != string.Empty)
